@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using Rewired;
 using UnityEngine;
 using UnityEngine.UI;
-using UnityEngine.U2D;
 
 public class mainControls : MonoBehaviour
 {
@@ -171,7 +170,7 @@ public class mainControls : MonoBehaviour
         {
             CheckMenuControls();
         }
-        if (sysPlayer.GetAnyButtonDown() && gameState == "titleScreen" && !sysPlayer.GetButton("Start ML"))
+        else if (sysPlayer.GetAnyButtonDown() && gameState == "titleScreen" && !sysPlayer.GetButton("Start ML"))
         {
             if (runTutorial != 1)
             {
@@ -391,8 +390,8 @@ public class mainControls : MonoBehaviour
             int playerNum = players.Count;
             players.Add(playerInstance);
             playerInstance.GetComponent<movement>().player = playerToMap;
-            playerInstance.transform.position = targetSmashMaps[targetSmashMap].GetComponent<spawnLocation>().spawnLoc[playerNum];
-            playerInstance.transform.rotation = Quaternion.Euler(targetSmashMaps[targetSmashMap].GetComponent<spawnLocation>().spawnRot[playerNum]);
+            playerInstance.transform.position = targetSmashMaps[targetSmashMap].GetComponent<SpawnLocations>().spawnLocations[playerNum];
+            playerInstance.transform.rotation = Quaternion.Euler(targetSmashMaps[targetSmashMap].GetComponent<SpawnLocations>().spawnRotations[playerNum]);
             playerInstance.GetComponent<movement>().canRotate = false;
    
             playerJoinUI.GetComponentsInChildren<Text>()[1].text = "Press Start To begin";
@@ -612,7 +611,7 @@ public class mainControls : MonoBehaviour
                 TurnOffAllUI();
                 targetSmashUI.SetActive(true);
                 GameObject ball = Instantiate(ballPrefab);
-                ball.transform.position = targetSmashMaps[targetSmashMap].GetComponent<spawnLocation>().spawnLoc[1];
+                ball.transform.position = targetSmashMaps[targetSmashMap].GetComponent<SpawnLocations>().spawnLocations[1];
                 balls.Add(ball);
                 targetSmashUI.GetComponentsInChildren<Text>()[2].text = "3";
                 yield return new WaitForSeconds(1);
@@ -989,6 +988,10 @@ public class mainControls : MonoBehaviour
     public void SetupML(int agents)
     {
         StartCoroutine(SetGameState("inGame"));
+        for (int i = 0; i < agents; i++)
+        {
+            CreatePlayer(null, true);
+        }
     }
     
     //Allow the player to send another UI control message (this is good for keeping menu items from zooming throughly quickly) 

@@ -63,6 +63,7 @@ public class tutorialManager : MonoBehaviour
             case 6:
                 mainControls.mainController.tutorialUI.SetActive(false);
                 PlayerPrefs.SetInt("runTutorial", 0);
+                mainControls.mainController.runTutorial = 0;
                 musicManager.musicManagement.SetMusic("main");
                 StartCoroutine(mainControls.mainController.SetGameState("mainMenu"));
                 mainControls.mainController.ChangeMap(1);
