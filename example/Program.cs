@@ -24,7 +24,7 @@ public static class Host
             {
                 Run(line);
             }
-            catch (Exception e) when (e is FormatException || e is IndexOutOfRangeException)
+            catch (Exception e) when (e is FormatException || e is IndexOutOfRangeException || e is ArgumentOutOfRangeException || e is OverflowException)
             {
                 Console.WriteLine(usage);
             }

@@ -123,6 +123,13 @@ public class GameTests
         Assert.Equal("gameSettings", game.gameState);
         Do("tilt 0 UIVertical -1", "tilt 1 UIVertical -1", "tilt 2 UIVertical -1", "tilt 3 UIVertical -1");
         Assert.Contains("[Score Target]", Host.Describe());
+        // A pad that isn't there, or a number past an int, is told the usage and the loop goes on
+        System.IO.StringWriter output = new System.IO.StringWriter();
+        System.Console.SetIn(new System.IO.StringReader("press 7 UISubmit\npress 99999999999 UISubmit\nscreen 99999999999 1\npress 0 UISubmit\n"));
+        System.Console.SetOut(output);
+        Host.Main();
+        Assert.Equal(3, output.ToString().Split("commands:").Length - 1);
+        Assert.Equal("mainMenu", mainControls.mainController.gameState);
     }
 
     [Fact]
