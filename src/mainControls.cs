@@ -147,11 +147,11 @@ public class mainControls : MonoBehaviour
         mainController = this;
 
         //Set the colors in the colorSet array
-        colorSet[0] = new Color32(0xFF, 47, 33, 0xFF);
+        colorSet[0] = new Color32(0xFF, 0x2F, 0x21, 0xFF);
         colorSet[1] = new Color32(0x2D, 0x9B, 0xFF, 0xFF);
         colorSet[2] = new Color32(0xEF, 0x5F, 0x00, 0xFF);
-        colorSet[3] = new Color32(0x5d, 219, 0xf4, 0xFF);
-        colorSet[4] = new Color32(20, 20, 20, 0xFF);
+        colorSet[3] = new Color32(0x5D, 0xDB, 0xF4, 0xFF);
+        colorSet[4] = new Color32(0x14, 0x14, 0x14, 0xFF);
         mainCamera.backgroundColor = colorSet[4];
         colorSet[5] = new Color32(0xFF, 0x4C, 0x9F, 0xFF);
         selectedColorUI = colorSet[5];
@@ -585,7 +585,7 @@ public class mainControls : MonoBehaviour
                 targetSmashSelectedUI.arrayPos = 1;
                 SetUISelectedTS(0);
                 targetSmashMaps[targetSmashMap].GetComponent<targetManager>().UpdateMaxTargetsUI();
-                targetSmashMaps[targetSmashMap].GetComponent<targetManager>().bestTime = PlayerPrefs.GetFloat(targetSmashMap.ToString(), System.Single.PositiveInfinity);
+                targetSmashMaps[targetSmashMap].GetComponent<targetManager>().bestTime = PlayerPrefs.GetFloat(targetSmashMap.ToString(), Mathf.Infinity);
                 targetSmashMaps[targetSmashMap].GetComponent<targetManager>().SetMedalUI();
                 DestroyAllBalls();
                 DestroyAllPlayers();
