@@ -13,7 +13,7 @@ public class force16x9 : MonoBehaviour
             return;
 
         var targetAspect = 16.0f / 9.0f;
-        var windowaspect = (float)Screen.width / (float)Screen.height / targetAspect;
+        var windowaspect = (float)Screen.width / Screen.height / targetAspect;
         var cam = GetComponent<Camera>();
         // add letterbox
         if (windowaspect < 1.0f)
