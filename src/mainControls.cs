@@ -448,7 +448,7 @@ public class mainControls : MonoBehaviour
             }
         }
         //Allow ML to get into the game (just for now)
-        if (gameState == "inGame" & isML)
+        if (gameState == "inGame" && isML)
         {
             int maxPlayers = maps[map].GetComponent<SpawnLocations>().maxPlayers;
             Vector3[] spawnLocations = maps[map].GetComponent<SpawnLocations>().spawnLocations.ToArray();
@@ -711,8 +711,7 @@ public class mainControls : MonoBehaviour
                     timeLimit = 0.5f;
                 }
 
-                string display = MinToTimeDisplay(timeLimit * 60);
-                gameSettingsUI.GetComponentsInChildren<Text>()[5].text = display;
+                gameSettingsUI.GetComponentsInChildren<Text>()[5].text = MinToTimeDisplay(timeLimit * 60);
                
                 break;
         }
